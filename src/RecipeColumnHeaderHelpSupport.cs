@@ -3,12 +3,8 @@ using System.Resources;
 using System.Windows.Forms;
 
 
-using Siemens.Welrator.Hmi.Utah.Common.Extension;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl;
-using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
-using Siemens.Welrator.Hmi.Utah.Common;
 
 namespace Siemens.Welrator.Hmi.Utah.Recipe
 {

@@ -3,13 +3,7 @@ using System.Resources;
 using System.Windows.Forms;
 
 
-using Siemens.Welrator.Hmi.Utah.Common;
-using Siemens.Welrator.Hmi.Utah.Common.Extensions;
-using Siemens.Welrator.Hmi.Utah.Common.UI.InterfacesUI;
 using Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl;
-using Siemens.Welrator.Hmi.Utah.Common.UtilityServices;
-using Siemens.Welrator.Hmi.Utah.Common.Base;
-using Siemens.Welrator.Hmi.Utah.Common.ManagerServices.Interfaces;
 
 namespace Siemens.Welrator.Hmi.Utah.Recipe
 {

@@ -6,10 +6,8 @@ using System.Collections;
 
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
-using Siemens.Welrator.Hmi.Utah.Common.UI.UtahFramework;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
-using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Framework;
 
@@ -138,6 +136,32 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 
         private void DoAutoFilloutNumber(IGrid grid, AreaDescription sourceArea, AreaDescription targetArea)
         {
+            // The target rows continue the last source row's number, one up per row.
+            if (sourceArea.RowIdentifiers != null && 0 != sourceArea.RowIdentifiers.Length && targetArea.RowIdentifiers != null && 0 != targetArea.RowIdentifiers.Length)
+            {
+                IHmiRecipeData lastSource = HmiObjectViewData.ConvertToIHmiObject(this.CheckForDefaultRowForPaste(sourceArea.RowIdentifiers[sourceArea.RowIdentifiers.Length - 1]), context) as IHmiRecipeData;
+                if (lastSource != null)
+                {
+                    Cursor tmpCursor = Cursor.Current;
+                    Cursor.Current = Cursors.WaitCursor;
+                    try
+                    {
+                        // All number changes form one undo step, labelled as a paste.
+                        using (TransactionHelper helper = new TransactionHelper(this.myResourceManager.GetString("PasteUndo"), this.transactionHost))
+                        {
+                            int number = lastSource.Number;
+                            foreach (object row in targetArea.RowIdentifiers)
+                            {
+                                SetNumber(HmiObjectViewData.ConvertToIHmiObject(this.CheckForDefaultRowForPaste(row), context), ++number);
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        Cursor.Current = tmpCursor;
+                    }
+                }
+            }
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 					BaseHmiObject;
 					
 					properties["Comment"] = refObject.Comment;
-					properties["number"] = refObject.Number;
+					properties["Number"] = refObject.Number;
 					
                     args.NewObject = manager.CreateHmiObject(
                         parent,

@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 
-using Siemens.Welrator.Hmi.Utah.Common;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
-using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
 using Siemens.Welrator.Hmi.Utah.Framework;

@@ -2,7 +2,6 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 {
     using Siemens.Welrator.Hmi.Utah.Common.Base;
     using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
-	using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
     using System;
 
     /// <remarks>
@@ -128,7 +127,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         /// <param name="hmiObject">The object for which the index
         /// is wanted.</param>
         /// <returns><c>int</c> containing the index.</returns>
-        protected virtual int GetSortIndex(IHmiObject hmiObject)
+        protected override int GetSortIndex(IHmiObject hmiObject)
         {
             // A missing object, an object without property access, or a failed read all give index
             // 0.
@@ -157,7 +156,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         /// should be changed.</param>
         /// <param name="newIndex">The desired new value for the index.
         /// </param>
-        protected virtual void SetSortIndex(IHmiObject hmiObject, int newIndex)
+        protected override void SetSortIndex(IHmiObject hmiObject, int newIndex)
         {
             // If the object is null or has no property access, nothing is written and nothing is
             // reported.
@@ -185,6 +184,18 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         }
 
         /// <summary>
+        /// Creates the new entry only while the recipe has room for it.
+        /// </summary>
+        /// <param name="args">Additional parameters.</param>
+        protected override void OnCreate(HmiObjectViewDataCreateEventArgs args)
+        {
+            if (CanCreateNewObjects())
+            {
+                base.OnCreate(args);
+            }
+        }
+
+        /// <summary>
         /// checks if the new RecipeEntryObject can be created
         /// </summary>
         /// <returns>true for yes, otherwise false</returns>
@@ -201,9 +212,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
             {
                 int entryCount = GetRowCount();
                 int maxEntries = ParentRecipe.MaxNumberOfEntries;
-                // The comparison uses <=, so when the row count equals MaxNumberOfEntries the
-                // result is still true. For example, 10 rows against a limit of 10 returns true.
-                if (entryCount <= maxEntries)
+                // A new entry must still fit: 9 rows against a limit of 10 returns true, 10 rows
+                // returns false.
+                if (entryCount < maxEntries)
                 {
                     retVal = true;
                 }

@@ -1,7 +1,6 @@
 namespace Siemens.Welrator.Hmi.Utah.Recipe
 {
     using System.Windows.Forms.Design;
-    using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
     using Siemens.Welrator.Hmi.Utah.GraphX.Design;
 
 

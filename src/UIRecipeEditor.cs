@@ -9,8 +9,8 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
     using Siemens.Welrator.Hmi.Utah.Common.Base;
     using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
-    using Siemens.Welrator.Hmi.Utah.Logging;
     using ListBox = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ListBox;
+    using KeyValueListViewItem = Siemens.Welrator.Hmi.Utah.Recipe.KeyValueListItem;
 
     /// <summary>
     /// Property editor that shows the configured recipe paths
@@ -143,6 +143,15 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
             {
                 // A single click closes the drop-down, so the click both selects and confirms.
                 edSvc.CloseDropDown();
+            }
+        }
+
+        private void ListView_KeyDown(object sender, KeyEventArgs e)
+        {
+            // Enter confirms the selected item, as a click does.
+            if (e.KeyCode == Keys.Enter)
+            {
+                ValueChanged(sender, e);
             }
         }
     }

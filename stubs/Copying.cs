@@ -1,0 +1,201 @@
+// Plain stand-in for the engineering host: the project, its transactions, an in-memory clipboard
+// with its formatter, and the merger that pastes or drops copied objects. No undo of property
+// values and no system clipboard. Not the host itself.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Siemens.Welrator.Hmi.Utah.Common.Base;
+using Siemens.Welrator.Hmi.Utah.Common.Services;
+
+namespace Siemens.Welrator.Hmi.Utah.Framework
+{
+    public class CommandArgs
+    {
+        public CommandArgs(string commandID, params object[] arguments)
+        {
+            CommandID = commandID;
+            Arguments = arguments;
+        }
+
+        public string CommandID { get; }
+        public object[] Arguments { get; set; }
+    }
+
+    /// <summary>The open project: its objects, its clipboard and the names of its finished transactions.</summary>
+    public class Project
+    {
+        public Project(ProjectContext projectContext)
+        {
+            ProjectContext = projectContext;
+        }
+
+        public ProjectContext ProjectContext { get; }
+        public FormatterService FormatterService { get; } = new FormatterService();
+        public List<string> Transactions { get; } = new List<string>();
+    }
+
+    public class RootObjectInfo
+    {
+        public RootObjectInfo(HmiObjectHandle handle)
+        {
+            Handle = handle;
+        }
+
+        public HmiObjectHandle Handle { get; }
+    }
+
+    public interface IProjectMerger
+    {
+        bool HasHmiObjects { get; }
+        IList GetRootObjectInfos();
+        IList GetRootObjects(string hmiType);
+        void SetParent(IList handles, HmiObjectHandle parent);
+        IList PasteObjects(IList handles);
+    }
+
+    public interface IProjectMergerDragDrop
+    {
+        void DropObjects(HmiObjectHandle parent, string name, IList rootObjectInfos, DragDropEffects effect);
+    }
+
+    /// <summary>Reads the objects that a data object carries and copies or moves them under a parent.</summary>
+    public class ProjectMerger : IProjectMerger, IProjectMergerDragDrop
+    {
+        public const string ObjectsFormat = "UtahObjects";
+
+        private readonly ProjectContext context;
+        private readonly HmiObjectHandle[] handles;
+        private HmiObjectHandle newParent;
+
+        public ProjectMerger(ProjectContext context, IDataObject dataObject)
+        {
+            this.context = context;
+            handles = dataObject.GetData(ObjectsFormat) as HmiObjectHandle[] ?? new HmiObjectHandle[0];
+        }
+
+        public bool HasHmiObjects => handles.Length > 0;
+
+        public IList GetRootObjectInfos() => handles.Select(h => new RootObjectInfo(h)).ToList();
+
+        public IList GetRootObjects(string hmiType) => handles.Where(h => h.HmiType == hmiType).ToList();
+
+        public void SetParent(IList handles, HmiObjectHandle parent) => newParent = parent;
+
+        public IList PasteObjects(IList handles) => CopyObjects(handles.Cast<HmiObjectHandle>(), null);
+
+        public void DropObjects(HmiObjectHandle parent, string name, IList rootObjectInfos, DragDropEffects effect)
+        {
+            IEnumerable<HmiObjectHandle> dropped = rootObjectInfos.Cast<RootObjectInfo>().Select(i => i.Handle);
+            newParent = parent;
+            if (effect != DragDropEffects.Move)
+            {
+                CopyObjects(dropped, name);
+                return;
+            }
+            foreach (HmiObject moved in dropped.Select(h => context.GetHmiObject(h.Id)).OfType<HmiObject>())
+            {
+                moved.Name = context.GetManager(moved.HmiType).UniqueName(parent, moved.Name);
+                moved.Parent = parent;
+            }
+        }
+
+        private IList CopyObjects(IEnumerable<HmiObjectHandle> sources, string name)
+        {
+            ArrayList copies = new ArrayList();
+            foreach (HmiObject source in sources.Select(h => context.GetHmiObject(h.Id)).OfType<HmiObject>())
+            {
+                Hashtable properties = new Hashtable();
+                foreach (KeyValuePair<string, object> property in source.Properties.Where(p => p.Key != "Name"))
+                {
+                    properties[property.Key] = property.Value is ICloneable cloneable ? cloneable.Clone() : property.Value;
+                }
+                copies.Add(context.GetManager(source.HmiType).CreateHmiObject(
+                    newParent, string.IsNullOrEmpty(name) ? source.Name : name, properties));
+            }
+            return copies;
+        }
+    }
+}
+
+namespace Siemens.Welrator.Hmi.Utah.Common.Services
+{
+    /// <summary>Groups changes under one undo label; the label is recorded on the project when it ends.</summary>
+    public class TransactionHelper : IDisposable
+    {
+        private readonly string name;
+        private readonly Framework.Project host;
+
+        public TransactionHelper(string name, Framework.Project host)
+        {
+            this.name = name;
+            this.host = host;
+        }
+
+        public void Dispose() => host.Transactions.Add(name);
+    }
+
+    public interface IUtahFormatter
+    {
+        IDataObject DataObject { get; }
+        bool AddRootObjects(IList objects);
+        void SetBaseData(IDataObject dataObject);
+        bool CopyToClipboard(string commandID);
+    }
+
+    /// <summary>The project's in-memory clipboard and the formatters that fill it.</summary>
+    public class FormatterService
+    {
+        private IDataObject clipboardData;
+
+        public IDataObject GetClipboardData() => clipboardData;
+
+        public void SetClipboardData(IDataObject dataObject) => clipboardData = dataObject;
+
+        public IDataObject CreateDataObject() => new DataObject();
+
+        public IUtahFormatter GetFormatter(ProjectContext context) => new UtahFormatter(this, context);
+
+        private class UtahFormatter : IUtahFormatter
+        {
+            private readonly FormatterService service;
+            private readonly ProjectContext context;
+            private readonly List<HmiObjectHandle> roots = new List<HmiObjectHandle>();
+
+            public UtahFormatter(FormatterService service, ProjectContext context)
+            {
+                this.service = service;
+                this.context = context;
+            }
+
+            public IDataObject DataObject { get; private set; }
+
+            /// <summary>Adds the objects; false when one of them is not in the project.</summary>
+            public bool AddRootObjects(IList objects)
+            {
+                foreach (IHmiObject hmiObject in objects)
+                {
+                    if (context.GetHmiObject(hmiObject.Handle.Id) == null)
+                    {
+                        return false;
+                    }
+                    roots.Add(hmiObject.Handle);
+                }
+                return true;
+            }
+
+            public void SetBaseData(IDataObject dataObject)
+            {
+                dataObject.SetData(Framework.ProjectMerger.ObjectsFormat, roots.ToArray());
+                DataObject = dataObject;
+            }
+
+            public bool CopyToClipboard(string commandID)
+            {
+                service.SetClipboardData(DataObject);
+                return DataObject != null;
+            }
+        }
+    }
+}
