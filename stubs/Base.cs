@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class HmiObject : IHmiObject, IPropertyAccess
     {
-        private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        private Dictionary<string, object> properties = new Dictionary<string, object>();
 
         public HmiObject(string hmiType)
         {
@@ -155,6 +155,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
         {
             properties[name] = value;
             return PropertyResults.Success;
+        }
+
+        /// <summary>A detached copy of the object as it is now, as the clipboard keeps it.</summary>
+        public HmiObject Snapshot()
+        {
+            HmiObject copy = (HmiObject)MemberwiseClone();
+            copy.properties = properties.ToDictionary(p => p.Key, p => p.Value is ICloneable c ? c.Clone() : p.Value);
+            return copy;
         }
 
         public void Delete()

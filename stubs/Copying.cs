@@ -66,13 +66,15 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         public const string ObjectsFormat = "UtahObjects";
 
         private readonly ProjectContext context;
+        private readonly HmiObject[] copied;
         private readonly HmiObjectHandle[] handles;
         private HmiObjectHandle newParent;
 
         public ProjectMerger(ProjectContext context, IDataObject dataObject)
         {
             this.context = context;
-            handles = dataObject.GetData(ObjectsFormat) as HmiObjectHandle[] ?? new HmiObjectHandle[0];
+            copied = dataObject.GetData(ObjectsFormat) as HmiObject[] ?? new HmiObject[0];
+            handles = copied.Select(o => o.Handle).ToArray();
         }
 
         public bool HasHmiObjects => handles.Length > 0;
@@ -104,13 +106,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         private IList CopyObjects(IEnumerable<HmiObjectHandle> sources, string name)
         {
             ArrayList copies = new ArrayList();
-            foreach (HmiObject source in sources.Select(h => context.GetHmiObject(h.Id)).OfType<HmiObject>())
+            foreach (HmiObject source in sources.Select(h => copied.First(o => o.Id == h.Id)))
             {
-                Hashtable properties = new Hashtable();
-                foreach (KeyValuePair<string, object> property in source.Properties.Where(p => p.Key != "Name"))
-                {
-                    properties[property.Key] = property.Value is ICloneable cloneable ? cloneable.Clone() : property.Value;
-                }
+                Dictionary<string, object> properties = new Dictionary<string, object>(source.Snapshot().Properties);
+                properties.Remove("Name");
                 copies.Add(context.GetManager(source.HmiType).CreateHmiObject(
                     newParent, string.IsNullOrEmpty(name) ? source.Name : name, properties));
             }
@@ -161,7 +160,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
         {
             private readonly FormatterService service;
             private readonly ProjectContext context;
-            private readonly List<HmiObjectHandle> roots = new List<HmiObjectHandle>();
+            private readonly List<HmiObject> roots = new List<HmiObject>();
 
             public UtahFormatter(FormatterService service, ProjectContext context)
             {
@@ -171,16 +170,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
 
             public IDataObject DataObject { get; private set; }
 
-            /// <summary>Adds the objects; false when one of them is not in the project.</summary>
+            /// <summary>Adds copies of the objects as they are now; false when one of them is not in the project.</summary>
             public bool AddRootObjects(IList objects)
             {
                 foreach (IHmiObject hmiObject in objects)
                 {
-                    if (context.GetHmiObject(hmiObject.Handle.Id) == null)
+                    HmiObject live = context.GetHmiObject(hmiObject.Handle.Id) as HmiObject;
+                    if (live == null)
                     {
                         return false;
                     }
-                    roots.Add(hmiObject.Handle);
+                    roots.Add(live.Snapshot());
                 }
                 return true;
             }

@@ -364,8 +364,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
         protected IDataObject GetDataObjectFromCommandArgs(CommandArgs commandArgs) =>
             commandArgs?.Arguments != null && commandArgs.Arguments.Length > 0 ? commandArgs.Arguments[0] as IDataObject : null;
 
-        protected CommandArgs PrepareCommandArgsWithDataObject(IDataObject dataObject, CommandArgs commandArgs) =>
-            new CommandArgs(commandArgs.CommandID, dataObject);
+        /// <summary>Makes the data object the command's only argument.</summary>
+        protected CommandArgs PrepareCommandArgsWithDataObject(IDataObject dataObject, CommandArgs commandArgs)
+        {
+            commandArgs.Arguments = new object[] { dataObject };
+            return commandArgs;
+        }
 
         /// <summary>One area over all columns and rows of the selection's areas.</summary>
         protected Selection JoinAreasAndDefaultArea(Selection selection)
