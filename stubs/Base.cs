@@ -127,9 +127,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
             get
             {
                 IHmiObject root = this;
-                while (!root.Parent.IsEmpty && Context.GetHmiObject(root.Parent.Id) != null)
+                IHmiObject above;
+                while ((above = Context.GetHmiObject(root.Parent.Id)) != null)
                 {
-                    root = Context.GetHmiObject(root.Parent.Id);
+                    root = above;
                 }
                 return root;
             }
@@ -143,7 +144,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
 
         /// <summary>The names and values of all stored properties.</summary>
         [Browsable(false)]
-        public IDictionary<string, object> Properties => properties;
+        public Dictionary<string, object> Properties => properties;
 
         public object GetProperty(string name, out PropertyResults result)
         {

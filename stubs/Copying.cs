@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             ArrayList copies = new ArrayList();
             foreach (HmiObject source in sources.Select(h => copied.First(o => o.Id == h.Id)))
             {
-                Dictionary<string, object> properties = new Dictionary<string, object>(source.Snapshot().Properties);
+                Dictionary<string, object> properties = source.Snapshot().Properties;
                 properties.Remove("Name");
                 copies.Add(context.GetManager(source.HmiType).CreateHmiObject(
                     newParent, string.IsNullOrEmpty(name) ? source.Name : name, properties));
