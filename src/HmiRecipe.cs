@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         }
 
         /// <summary>
-        /// Counts the entries from a cached list, which ResetEntryCache drops.
+        /// Counts the entries from a cached list, which ResetEntryCache drops when the children change.
         /// </summary>
         public int NumberOfEntries
         {
@@ -54,6 +54,11 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         public void ResetEntryCache()
         {
             entryCache = null;
+        }
+
+        protected override void OnChildrenChanged()
+        {
+            ResetEntryCache();
         }
     }
 }

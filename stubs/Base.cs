@@ -79,9 +79,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
         {
             hmiObject.Context = this;
             objects[hmiObject.Id] = hmiObject;
+            ChildrenChanged(hmiObject.Parent);
         }
 
-        public void Remove(HmiObject hmiObject) => objects.Remove(hmiObject.Id);
+        public void Remove(HmiObject hmiObject)
+        {
+            objects.Remove(hmiObject.Id);
+            ChildrenChanged(hmiObject.Parent);
+        }
+
+        /// <summary>Tells the parent, when it is in the project, that a child was added, removed or moved.</summary>
+        public void ChildrenChanged(HmiObjectHandle parent) => (GetHmiObject(parent.Id) as HmiObject)?.OnChildrenChanged();
 
         public IHmiObject GetHmiObject(Guid id) => objects.TryGetValue(id, out HmiObject found) ? found : null;
 
@@ -173,6 +181,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
                 child.Delete();
             }
             Context.Remove(this);
+        }
+
+        /// <summary>Called when a child is added to this object, removed from it or moved to or from it.</summary>
+        protected internal virtual void OnChildrenChanged()
+        {
         }
 
         public override string ToString() => Name;

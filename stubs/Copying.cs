@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Siemens.Welrator.Hmi.Utah.Common.Base;
 using Siemens.Welrator.Hmi.Utah.Common.Services;
+using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDependencies;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework
 {
@@ -68,11 +69,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         private readonly ProjectContext context;
         private readonly HmiObject[] copied;
         private readonly HmiObjectHandle[] handles;
+        private readonly HmiObjectViewData viewData;
         private HmiObjectHandle newParent;
 
-        public ProjectMerger(ProjectContext context, IDataObject dataObject)
+        /// <param name="viewData">The data of the grid that the objects are dropped on; null when there is none.</param>
+        public ProjectMerger(ProjectContext context, IDataObject dataObject, HmiObjectViewData viewData)
         {
             this.context = context;
+            this.viewData = viewData;
             copied = dataObject.GetData(ObjectsFormat) as HmiObject[] ?? new HmiObject[0];
             handles = copied.Select(o => o.Handle).ToArray();
         }
@@ -91,16 +95,28 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         {
             IEnumerable<HmiObjectHandle> dropped = rootObjectInfos.Cast<RootObjectInfo>().Select(i => i.Handle);
             newParent = parent;
+            List<IHmiObject> placed = new List<IHmiObject>();
             if (effect != DragDropEffects.Move)
             {
-                CopyObjects(dropped, name);
-                return;
+                placed.AddRange(CopyObjects(dropped, name).Cast<IHmiObject>());
             }
-            foreach (HmiObject moved in dropped.Select(h => context.GetHmiObject(h.Id)).OfType<HmiObject>())
+            else
             {
-                moved.Name = context.GetManager(moved.HmiType).UniqueName(parent, moved.Name);
-                moved.Parent = parent;
+                foreach (HmiObject moved in dropped.Select(h => context.GetHmiObject(h.Id)).OfType<HmiObject>())
+                {
+                    HmiObjectHandle oldParent = moved.Parent;
+                    if (oldParent != parent)
+                    {
+                        moved.Name = context.GetManager(moved.HmiType).UniqueName(parent, moved.Name);
+                        moved.Parent = parent;
+                        context.ChildrenChanged(oldParent);
+                        context.ChildrenChanged(parent);
+                    }
+                    placed.Add(moved);
+                }
             }
+            // Each moved or copied object takes the last place of the grid it was dropped on.
+            viewData?.MoveRows(placed, int.MaxValue);
         }
 
         private IList CopyObjects(IEnumerable<HmiObjectHandle> sources, string name)

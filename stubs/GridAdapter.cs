@@ -359,7 +359,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
             HmiObjectViewData.ConvertToIHmiObject(CheckForDefaultRowForPaste(area.RowIdentifiers[0]), context);
 
         protected IProjectMerger GetMerger(IDataObject dataObject) =>
-            dataObject == null ? null : new ProjectMerger(context, dataObject);
+            dataObject == null ? null : new ProjectMerger(context, dataObject, Body?.GridData);
 
         protected IDataObject GetDataObjectFromCommandArgs(CommandArgs commandArgs) =>
             commandArgs?.Arguments != null && commandArgs.Arguments.Length > 0 ? commandArgs.Arguments[0] as IDataObject : null;

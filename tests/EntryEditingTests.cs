@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
         }
 
         [Fact]
-        public void DropFromAnotherRecipeCopiesWithinTheLimitLabelledByDevice()
+        public void DropsFromOtherRecipesGoLastWithinTheLimitLabelledByDevice()
         {
             IHmiObject farDevice = project.Devices.CreateHmiObject(HmiObjectHandle.Empty, "Far device");
             HmiRecipe far = project.AddRecipe("Far", 5, farDevice);
@@ -111,15 +111,21 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
             HmiRecipeEntry near = project.AddEntry(project.AddRecipe("Near", 5), "N1", 1);
             AreaDescription header = new AreaDescription(null, new object[] { entries[0] });
 
+            grid.DoDragDrop(header, Drag(DragDropEffects.Move, entries[3]));
             grid.DoDragDrop(header, Drag(DragDropEffects.Copy, farEntries));
             Assert.Equal(4, project.Context.GetChildren(recipe.Handle, TypeResolver.RecipeEntry).Count);
-            grid.DoDragDrop(header, Drag(DragDropEffects.Copy, near));
+            recipe.MaxNumberOfEntries = 6;
+            grid.DoDragDrop(header, Drag(DragDropEffects.Move, near));
+            grid.DoDragDrop(header, Drag(DragDropEffects.Copy, farEntries[1]));
+            grid.DoDragDrop(header, Drag(DragDropEffects.Copy, farEntries));
+            Assert.False(grid.DoEdit(null, new CommandArgs("Insert")));
             Grid emptyGrid = EntryGrid(project.AddRecipe("Empty", 5));
             emptyGrid.DoDragDrop(header, Drag(DragDropEffects.Copy, farEntries));
 
-            Assert.Equal(5, project.Context.GetChildren(recipe.Handle, TypeResolver.RecipeEntry).Count);
+            Assert.Equal(new[] { "Entry1", "Entry2", "Entry3", "Entry4", "N1", "F2" }, grid.GridData.Collection.Items.Select(e => e.Name));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, grid.GridData.Collection.Items.Select(e => ((HmiRecipeEntry)e).RecipeIndex));
             Assert.Equal(2, emptyGrid.GridData.GetRowCount());
-            Assert.Equal(new[] { "Move", "Paste" }, project.Project.Transactions);
+            Assert.Equal(new[] { "Move", "Move", "Paste", "Paste" }, project.Project.Transactions);
         }
 
         [Fact]
