@@ -191,8 +191,8 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         {
                             name = (string)recipeData.DisplayNameText;
                             // Rows with an empty or null display name add no sequence. If every
-                            // source name is empty, sequenceHelper stays empty and the modulo
-                            // below divides by zero.
+                            // source name is empty, sequenceHelper stays empty and the target rows
+                            // stay unchanged.
                             if (name != String.Empty && name != null)
                             {
                                 sequenceHelper.Add(new NumberSequencer(name));
@@ -210,7 +210,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         {
                             tempAreaSource.RowIdentifiers = new object[] { row };
                             object dat = this.GetReferringObject(grid, tempAreaSource);
-                            if (dat != null && dat is IHmiObject)
+                            if (0 < sequenceHelper.Count && dat != null && dat is IHmiObject)
                             {
                                 // Target rows take the source sequences in turn. With 2 source
                                 // names and 5 target rows the sequencers are used in the order

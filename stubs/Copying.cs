@@ -164,7 +164,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Services
     {
         private IDataObject clipboardData;
 
-        public IDataObject GetClipboardData() => clipboardData;
+        /// <summary>The copied data; an empty data object while nothing was copied, as a system clipboard answers.</summary>
+        public IDataObject GetClipboardData() => clipboardData ?? new DataObject();
 
         public void SetClipboardData(IDataObject dataObject) => clipboardData = dataObject;
 

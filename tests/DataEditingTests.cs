@@ -56,6 +56,8 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
         [Fact]
         public void CopiedRowsPasteAsCopiesIntoTheSameRecipe()
         {
+            grid.Selection = Rows(records[4]);
+            Assert.False(PasteEnabled(grid));
             grid.Selection = Rows(records[0], records[1]);
             Assert.True(grid.DoEdit(null, new CommandArgs("Copy")));
 
@@ -166,6 +168,10 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
 
             Assert.True(duringFill);
             Assert.False(pastedDuringFill);
+            Assert.False(project.Data.AutoFillOut);
+            records[2].DisplayNameText = "";
+            grid.DoAutoFillout(new AreaDescription(new[] { "RecipeData_DisplayName" }, new object[] { records[2] }), new AreaDescription(new[] { "RecipeData_DisplayName" }, new object[] { records[3] }));
+            Assert.Equal("Batch4", records[3].DisplayNameText);
             Assert.False(project.Data.AutoFillOut);
             Assert.Equal(5, RecordCount(recipe));
         }
