@@ -68,10 +68,10 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
             // Properties come from the object's type converter, so the names and captions are
             // those the converter exposes for this instance.
             PropertyDescriptorCollection pColl = TypeDescriptor.GetConverter(SelectedHmiObject).GetProperties(SelectedHmiObject);
-            pDesc = pColl[propertyName];
-            // A property name not in the collection gives a null descriptor, and this line then
-            // throws instead of returning an empty string.
-            displayName = pDesc.DisplayName;
+            // A converter without properties, or a property name not in the collection, gives
+            // no descriptor and so an empty string.
+            pDesc = pColl?[propertyName];
+            displayName = pDesc?.DisplayName;
 
             if (displayName == null)
             {
@@ -92,10 +92,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 
             PropertyDescriptor pDesc;
             PropertyDescriptorCollection pColl = TypeDescriptor.GetConverter(SelectedHmiObject).GetProperties(SelectedHmiObject);
-            // As in GetDisplayName, an unknown property name leaves the descriptor null and the
-            // next line throws.
-            pDesc = pColl[propertyName];
-            category = pDesc.Category;
+            // As in GetDisplayName, a missing collection or descriptor gives an empty string.
+            pDesc = pColl?[propertyName];
+            category = pDesc?.Category;
 
             if (category == null)
             {

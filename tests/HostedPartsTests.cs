@@ -121,6 +121,20 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
             Assert.Equal("Display name", names.GetDisplayName("DisplayNameText"));
             Assert.Equal("", new CultureProperty().GetDisplayName("RecipeIndex"));
             Assert.Equal("", new CultureProperty().GetCategory("RecipeIndex"));
+            Assert.Equal("", names.GetDisplayName("Unknown"));
+            Assert.Equal("", names.GetCategory("Unknown"));
+            CultureProperty unexposed = new CultureProperty(new Unexposed());
+            Assert.Equal("", unexposed.GetDisplayName("Name"));
+            Assert.Equal("", unexposed.GetCategory("Name"));
+        }
+
+        /// <summary>An object whose converter exposes no properties.</summary>
+        [TypeConverter(typeof(TypeConverter))]
+        private class Unexposed : HmiObject
+        {
+            public Unexposed() : base("Plain")
+            {
+            }
         }
 
         private class HelpTexts : ResourceManager
