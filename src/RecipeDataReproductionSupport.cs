@@ -73,11 +73,10 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         {
             bool allowed = true;
             
-            // Insert is always allowed. The base check runs only when the call does not come from
-            // the toolbar, and its result is ignored.
+            // The base check decides when the call does not come from the toolbar.
             if (!this.ToolBar)
             {
-                base.CanEditInsert(sender, commandArgs);
+                allowed = base.CanEditInsert(sender, commandArgs);
                 return allowed;
             }
             // The toolbar flag covers a single check and is reset here, so the next request is
@@ -451,8 +450,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                 if (this.IsCommandForRowArea(sender, commandArgs))
                 {
                     // While an auto-fill is running, row pastes do nothing and return false, which
-                    // keeps the fill's own changes separate. dataManager must not be null here.
-                    if (!this.dataManager.AutoFillOut)
+                    // keeps the fill's own changes separate. Without a data manager no fill is
+                    // marked, so the rows are pasted.
+                    if (this.dataManager == null || !this.dataManager.AutoFillOut)
                     {
                         Cursor tmpCursor = Cursor.Current;
                         Cursor.Current = Cursors.WaitCursor;

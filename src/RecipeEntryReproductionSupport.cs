@@ -200,8 +200,8 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
         } // TriggerRedoRedraw
 
         /// <summary>
-        /// Always returns true; the ToolBar flag only decides whether the base check is run, and a
-        /// set flag is reset so it applies to one insert.
+        /// Without the ToolBar flag the base check decides; a set flag allows the insert and is
+        /// reset so it applies to one insert.
         /// </summary>
         protected override bool CanEditInsert(object sender, CommandArgs commandArgs) {
             bool result = true;
@@ -209,8 +209,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
             // in dieser Methode darf toolBar nur das entsprechende Feld überprüfen
             // steht es auf true, dann müssen result überprüft und danach toolBar wieder auf false gesetzt werden.
             if (!ToolBar) {
-                // The result of the base check is ignored here.
-                base.CanEditInsert(sender, commandArgs);
+                result = base.CanEditInsert(sender, commandArgs);
                 return result;
             }
 

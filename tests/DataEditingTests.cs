@@ -136,6 +136,19 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
         }
 
         [Fact]
+        public void WithoutDataManagerOrBodyRowsStillPasteAndInsertFollowsTheBaseCheck()
+        {
+            grid.ReproductionSupport = new RecipeDataReproductionSupport(null,
+                new CopyPasteDragDropSupport(project.Project, project.Data, recipe.Handle, null));
+            grid.Selection = Rows(records[0]);
+            grid.DoEdit(null, new CommandArgs("Copy"));
+
+            Assert.True(grid.DoEdit(null, new CommandArgs("Paste")));
+            Assert.False(grid.DoEdit(null, new CommandArgs("Insert")));
+            Assert.Equal(6, RecordCount(recipe));
+        }
+
+        [Fact]
         public void AutoFillContinuesDisplayNamesAndNumbers()
         {
             object[] sources = { records[0], records[1] };

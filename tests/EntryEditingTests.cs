@@ -148,13 +148,18 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe.Tests
         }
 
         [Fact]
-        public void InsertFromTheToolBarAddsAnEntryWithinTheLimit()
+        public void InsertFromTheToolBarAddsAnEntryWithinTheLimitAndOtherwiseFollowsTheBaseCheck()
         {
+            CommandArgs insert = new CommandArgs("Insert");
+            grid.ReproductionSupport = new RecipeEntryReproductionSupport("RecipeIndex", recipe,
+                new CopyPasteDragDropSupport(project.Project, project.Entries, recipe.Handle, null));
+            Assert.False(grid.DoEdit(null, insert));
+            grid.ReproductionSupport = support;
             support.ToolBar = true;
 
-            Assert.True(grid.DoEdit(null, new CommandArgs("Insert")));
+            Assert.True(grid.DoEdit(null, insert));
             Assert.False(support.ToolBar);
-            Assert.False(grid.DoEdit(null, new CommandArgs("Insert")));
+            Assert.False(grid.DoEdit(null, insert));
             Assert.Equal(5, grid.GridData.GetRowCount());
         }
     }
