@@ -316,14 +316,20 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         else if (this.manager != null)
                         {
                             // With no stored Guid, each root's live object is looked up and must
-                            // have the same parent as this recipe. A root that no longer exists
-                            // leaves the result unchanged.
+                            // have the same parent as this recipe; one of another recipe makes the
+                            // whole paste fail. A root that no longer exists leaves the result
+                            // unchanged.
                             IHmiObject o2 = this.manager.GetHmiObject(rootObjectInfo.Handle.Id);
                             if (o2 != null)
                             {
                                 if (this.Parent.Id == o2.Parent.Id)
                                 {
                                     returnValue = 1;
+                                }
+                                else
+                                {
+                                    returnValue = 0;
+                                    break;
                                 }
                             }
                         }

@@ -556,11 +556,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
                                             ((IHmiRecipeEntry)hmiObject.BaseHmiObject).Tag = HmiObjectHandle.Empty;
                                         }
 
-                                        // After the first target row, the null check on tag tests
-                                        // the previous target row instead of the source, so a row
-                                        // that does not convert to an object stops the clearing
-                                        // for the row after it.
-                                        tag = hmiObject;
+                                        // tag keeps the last target row that converted, so a row
+                                        // that does not convert stops no clearing after it.
+                                        tag = hmiObject ?? tag;
                                     }
                                 }
                             }

@@ -100,8 +100,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         {
                             listView.Items.Add(triggerList[i]);
                             // An item is pre-selected when the current value starts with its text.
-                            // With several matches, the last one wins.
-                            if (((string)value).StartsWith(((KeyValueListViewItem)listView.Items[i]).DisplayText))
+                            // With several matches, the longest one wins.
+                            if (((string)value).StartsWith(((KeyValueListViewItem)listView.Items[i]).DisplayText)
+                                && (key < 0 || ((KeyValueListViewItem)triggerList[key]).DisplayText.Length <= ((KeyValueListViewItem)triggerList[i]).DisplayText.Length))
                             {
                                 listView.SelectedItem = (KeyValueListViewItem)triggerList[i];
                                 key = ((KeyValueListViewItem)triggerList[i]).Key;
