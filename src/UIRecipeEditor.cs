@@ -10,7 +10,6 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
     using Siemens.Welrator.Hmi.Utah.Common.UI.Controls;
     using Siemens.Welrator.Hmi.Utah.Common.Utils.Helpers;
     using ListBox = Siemens.Welrator.Hmi.Utah.Common.UI.Controls.ListBox;
-    using KeyValueListViewItem = Siemens.Welrator.Hmi.Utah.Recipe.KeyValueListItem;
 
     /// <summary>
     /// Property editor that shows the configured recipe paths
@@ -38,7 +37,6 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                 wasNull = true;
                 value = String.Empty;
             }
-            Type oType = value.GetType();
             if ((null != context) && (null != context.Instance) && (null != provider))
             {
                 edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
@@ -75,7 +73,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                     Hashtable triggerList = new Hashtable();
                     for (int i = 0; i < entryHashTable.Count; i++)
                     {
-                        triggerList.Add(i, new KeyValueListViewItem(i, entryHashTable[i] as string));
+                        triggerList.Add(i, new KeyValueListItem(i, entryHashTable[i] as string));
                     }
 
                     int key = -1;
@@ -101,11 +99,11 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                             listView.Items.Add(triggerList[i]);
                             // An item is pre-selected when the current value starts with its text.
                             // With several matches, the longest one wins.
-                            if (((string)value).StartsWith(((KeyValueListViewItem)listView.Items[i]).DisplayText)
-                                && (key < 0 || ((KeyValueListViewItem)triggerList[key]).DisplayText.Length <= ((KeyValueListViewItem)triggerList[i]).DisplayText.Length))
+                            if (((string)value).StartsWith(((KeyValueListItem)listView.Items[i]).DisplayText)
+                                && (key < 0 || ((KeyValueListItem)triggerList[key]).DisplayText.Length <= ((KeyValueListItem)triggerList[i]).DisplayText.Length))
                             {
-                                listView.SelectedItem = (KeyValueListViewItem)triggerList[i];
-                                key = ((KeyValueListViewItem)triggerList[i]).Key;
+                                listView.SelectedItem = (KeyValueListItem)triggerList[i];
+                                key = ((KeyValueListItem)triggerList[i]).Key;
                             }
                         }
 
@@ -118,9 +116,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                     {
                         // The value is replaced only when a different item was chosen, or when the
                         // value was empty to begin with.
-                        if ((((KeyValueListViewItem)listView.SelectedItem).Key != key) || ((string)value == String.Empty))
+                        if ((((KeyValueListItem)listView.SelectedItem).Key != key) || ((string)value == String.Empty))
                         {
-                            value = ((KeyValueListViewItem)listView.SelectedItem).DisplayText;
+                            value = ((KeyValueListItem)listView.SelectedItem).DisplayText;
                         }
                     }
                     else if (wasNull)
