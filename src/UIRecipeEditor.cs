@@ -64,23 +64,23 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         }
                     }
 
-                    ListBox listView = new ListBox();
-                    listView.SelectionMode = SelectionMode.One;
-                    listView.BorderStyle = BorderStyle.None;
-                    listView.SetAutotestId("bbed20bc-e237-4dc0-aa61-e223057c1392");
-                    listView.KeyDown += ListView_KeyDown;
+                    ListBox listBox = new ListBox();
+                    listBox.SelectionMode = SelectionMode.One;
+                    listBox.BorderStyle = BorderStyle.None;
+                    listBox.SetAutotestId("bbed20bc-e237-4dc0-aa61-e223057c1392");
+                    listBox.KeyDown += ListBox_KeyDown;
 
-                    Hashtable triggerList = new Hashtable();
+                    Hashtable pathItems = new Hashtable();
                     for (int i = 0; i < entryHashTable.Count; i++)
                     {
-                        triggerList.Add(i, new KeyValueListItem(i, entryHashTable[i] as string));
+                        pathItems.Add(i, new KeyValueListItem(i, entryHashTable[i] as string));
                     }
 
                     int key = -1;
-                    using (Graphics g = listView.CreateGraphics())
+                    using (Graphics g = listBox.CreateGraphics())
                     {
                         // Every row is assumed to be as tall as the first entry's text.
-                        Size size = g.MeasureString(entryHashTable[0] as string, listView.Font).ToSize();
+                        Size size = g.MeasureString(entryHashTable[0] as string, listBox.Font).ToSize();
                         // calculate height -> maximum 5 rows
                         int row = 5;
                         // The height is capped at 5 rows; for example, 3 entries give 3 rows and 8
@@ -91,34 +91,34 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         }
                         size.Height = size.Height * row;
 
-                        listView.Size = size;
+                        listBox.Size = size;
 
-                        listView.SelectedItem = null;
-                        for (int i = 0; i < triggerList.Count; i++)
+                        listBox.SelectedItem = null;
+                        for (int i = 0; i < pathItems.Count; i++)
                         {
-                            listView.Items.Add(triggerList[i]);
+                            listBox.Items.Add(pathItems[i]);
                             // An item is pre-selected when the current value starts with its text.
                             // With several matches, the longest one wins.
-                            if (((string)value).StartsWith(((KeyValueListItem)listView.Items[i]).DisplayText)
-                                && (key < 0 || ((KeyValueListItem)triggerList[key]).DisplayText.Length <= ((KeyValueListItem)triggerList[i]).DisplayText.Length))
+                            if (((string)value).StartsWith(((KeyValueListItem)listBox.Items[i]).DisplayText)
+                                && (key < 0 || ((KeyValueListItem)pathItems[key]).DisplayText.Length <= ((KeyValueListItem)pathItems[i]).DisplayText.Length))
                             {
-                                listView.SelectedItem = (KeyValueListItem)triggerList[i];
-                                key = ((KeyValueListItem)triggerList[i]).Key;
+                                listBox.SelectedItem = pathItems[i];
+                                key = ((KeyValueListItem)pathItems[i]).Key;
                             }
                         }
 
                     }
 
-                    listView.Click += new EventHandler(ValueChanged);
-                    edSvc.DropDownControl(listView);
+                    listBox.Click += new EventHandler(ValueChanged);
+                    edSvc.DropDownControl(listBox);
 
-                    if (null != listView.SelectedItem)
+                    if (null != listBox.SelectedItem)
                     {
                         // The value is replaced only when a different item was chosen, or when the
                         // value was empty to begin with.
-                        if ((((KeyValueListItem)listView.SelectedItem).Key != key) || ((string)value == String.Empty))
+                        if ((((KeyValueListItem)listBox.SelectedItem).Key != key) || ((string)value == String.Empty))
                         {
-                            value = ((KeyValueListItem)listView.SelectedItem).DisplayText;
+                            value = ((KeyValueListItem)listBox.SelectedItem).DisplayText;
                         }
                     }
                     else if (wasNull)
@@ -127,9 +127,9 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                     }
                     // The handlers are detached and the list is disposed here because a new list
                     // is built on each edit.
-                    listView.Click -= new EventHandler(ValueChanged);
-                    listView.KeyDown -= ListView_KeyDown;
-                    listView.Dispose();
+                    listBox.Click -= new EventHandler(ValueChanged);
+                    listBox.KeyDown -= ListBox_KeyDown;
+                    listBox.Dispose();
                 }
             }
 
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
             }
         }
 
-        private void ListView_KeyDown(object sender, KeyEventArgs e)
+        private void ListBox_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter confirms the selected item, as a click does.
             if (e.KeyCode == Keys.Enter)
