@@ -17,13 +17,13 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 		/// Prototype taken from the manager; GetOriginalPropertyName reads its HmiType without a
 		/// null check, so it must not be null once a cell is hit.
 		/// </summary>
-		private IHmiObject protoType2 = null;
+		private IHmiObject prototype = null;
 		public RecipeColumnHeaderHelpSupport( IGrid gridColumnHeader, ResourceManager resourceManager, IHmiObjects manager ) :
 		 base( gridColumnHeader, resourceManager, manager.GetHmiPrototype() )
 		{
 			// A second GetHmiPrototype call fills this field, separate from the value handed to
 			// the base constructor.
-			protoType2 = manager.GetHmiPrototype();
+			prototype = manager.GetHmiPrototype();
 		}
 
 		/// <summary>
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 					string originalPropertyName = GetOriginalPropertyName( cell.AssociatedColumn.Identifier );
 					// The help lookup needs the prototype's property name, not the caption shown
 					// in the column header.
-					result = DoGetHelpString( protoType2, originalPropertyName, false );
+					result = DoGetHelpString( prototype, originalPropertyName, false );
 				}
 			}
 			return result;
@@ -66,12 +66,12 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 			string originalPropertyName = identifier;
 			// Only recipe entries and recipe data rename their columns; for any other type the
 			// identifier is passed through as the property name.
-			if( protoType2 .HmiType == TypeResolver.RecipeEntry )
+			if( prototype.HmiType == TypeResolver.RecipeEntry )
 			{
 				// convert column name into property name
 				originalPropertyName = HmiRecipeEntry.GetOriginalPropertyName( identifier );
 			}
-			else if ( protoType2 .HmiType == TypeResolver.RecipeData )
+			else if ( prototype.HmiType == TypeResolver.RecipeData )
 			{
 				// convert column name into property name
 				originalPropertyName = HmiRecipeData.GetOriginalPropertyName( identifier );
