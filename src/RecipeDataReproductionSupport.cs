@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         IHmiRecipeData recipeData = HmiObjectViewData.ConvertToIHmiObject(row, context) as IHmiRecipeData;
                         if (recipeData != null)
                         {
-                            name = (string)recipeData.DisplayNameText;
+                            name = recipeData.DisplayNameText;
                             // Rows with an empty or null display name add no sequence. If every
                             // source name is empty, sequenceHelper stays empty and the target rows
                             // stay unchanged.
@@ -208,14 +208,14 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         foreach (object row in targetArea.RowIdentifiers)
                         {
                             tempAreaSource.RowIdentifiers = new object[] { row };
-                            object dat = this.GetReferringObject(grid, tempAreaSource);
-                            if (0 < sequenceHelper.Count && dat != null && dat is IHmiObject)
+                            object referringObject = this.GetReferringObject(grid, tempAreaSource);
+                            if (0 < sequenceHelper.Count && referringObject != null && referringObject is IHmiObject)
                             {
                                 // Target rows take the source sequences in turn. With 2 source
                                 // names and 5 target rows the sequencers are used in the order
                                 // 0,1,0,1,0, and each call advances its own sequence.
                                 string newName = ((NumberSequencer)sequenceHelper[((index++) % sequenceHelper.Count)]).NextValue();
-                                IHmiObject recipeData = ((IHmiObject)dat).BaseHmiObject;
+                                IHmiObject recipeData = ((IHmiObject)referringObject).BaseHmiObject;
 
                                 if (recipeData != null)
                                 {
@@ -283,14 +283,14 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
             
             if (this.IsCommandForRowArea(sender, commandArgs))
             {
-                Object o = dataObject.GetData(RecipeDataReproductionSupport.RecipeId);
+                Object storedId = dataObject.GetData(RecipeDataReproductionSupport.RecipeId);
                 bool finish = false;
                 // A recipe Guid stored with the data settles the parent check at once: a different
                 // recipe refuses the paste, and the same recipe accepts every recipe data root.
-                if (o is Guid)
+                if (storedId is Guid)
                 {
                     finish = true;
-                    if ((Guid)o != this.Parent.Id)
+                    if ((Guid)storedId != this.Parent.Id)
                     {
                         return returnValue;
                     }
@@ -319,10 +319,10 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                             // have the same parent as this recipe; one of another recipe makes the
                             // whole paste fail. A root that no longer exists leaves the result
                             // unchanged.
-                            IHmiObject o2 = this.manager.GetHmiObject(rootObjectInfo.Handle.Id);
-                            if (o2 != null)
+                            IHmiObject rootObject = this.manager.GetHmiObject(rootObjectInfo.Handle.Id);
+                            if (rootObject != null)
                             {
-                                if (this.Parent.Id == o2.Parent.Id)
+                                if (this.Parent.Id == rootObject.Parent.Id)
                                 {
                                     returnValue = 1;
                                 }
@@ -522,10 +522,10 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         {
             if (dataObject != null)
             {
-                Object o = dataObject.GetData(RecipeDataReproductionSupport.RecipeId);
-                if (o != null && o is Guid)
+                Object storedId = dataObject.GetData(RecipeDataReproductionSupport.RecipeId);
+                if (storedId != null && storedId is Guid)
                 {
-                    if ((Guid)o != this.Parent.Id)
+                    if ((Guid)storedId != this.Parent.Id)
                     {
                         return true;
                     }
@@ -631,7 +631,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                         }
                         else
                         {
-                            ((CommandArgs)commandArgs).Arguments[0] = utahFormatter.DataObject;
+                            commandArgs.Arguments[0] = utahFormatter.DataObject;
                         }
                     }
                 }
@@ -643,7 +643,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
         {
             bool result = false;
 
-            IDataObject dataObject = ((CommandArgs)args).Arguments[0] as IDataObject;
+            IDataObject dataObject = args.Arguments[0] as IDataObject;
             if (false == (this.targetSelection == null || this.targetGrid == null || false == targetSelection.IsMultiRowsSelected(this.targetGrid.Columns)))
             {
                 IProjectMerger merger = this.GetMerger(dataObject);
@@ -667,20 +667,20 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
                             }
                         }
 
-                        IList result2 = null;
+                        IList pastedObjects = null;
                         if (0 < objectHandles.Count)
                         {
                             // Pasted handles are re-parented onto this recipe before they are
                             // pasted.
                             merger.SetParent(objectHandles, this.Parent);
-                            result2 = merger.PasteObjects(objectHandles);
-                            if (null != result2 && 0 < result2.Count)
+                            pastedObjects = merger.PasteObjects(objectHandles);
+                            if (null != pastedObjects && 0 < pastedObjects.Count)
                             {
                                 result = true;
                             }
                         }
 
-                        ReproductionResultArgs pasteResultArgs = new ReproductionResultArgs(result2, ReproductionResultArgs.ReproductionOperation.PasteOperation);
+                        ReproductionResultArgs pasteResultArgs = new ReproductionResultArgs(pastedObjects, ReproductionResultArgs.ReproductionOperation.PasteOperation);
 
                         ArrayList temporaryArgs = null;
 
