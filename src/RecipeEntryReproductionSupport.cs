@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
             }
         } // RecipeEntryReproductionSupport
 
-        #endregion Cctor
+        #endregion c'tor
 
         #region Properties
         public bool ToolBar {
@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
         } // TriggerUndoRedraw
 
         protected override void TriggerRedoRedraw(IHmiObject triggerObject) {
-            if (triggerObject.BaseHmiObject is IHmiRecipeEntry && triggerObject.BaseHmiObject is IHmiRecipeEntry) {
+            if (triggerObject.BaseHmiObject is IHmiRecipeEntry) {
                 (triggerObject.BaseHmiObject as IHmiRecipeEntry).TriggerRedoRedraw = true;
             }
         } // TriggerRedoRedraw
@@ -463,17 +463,17 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
         /// <param name="targetArea">Zielbereich</param>
         protected void DoAutoFilloutDisplayNameColumn(IGrid grid, AreaDescription sourceArea, AreaDescription targetArea) {
             if (sourceArea.ColumnIdentifiers != null && 1 == sourceArea.ColumnIdentifiers.Length &&
-                 sourceArea.RowIdentifiers != null && 0 != ((object[])sourceArea.RowIdentifiers).Length &&
-                 targetArea.RowIdentifiers != null && 0 != ((object[])targetArea.RowIdentifiers).Length) {
+                 sourceArea.RowIdentifiers != null && 0 != sourceArea.RowIdentifiers.Length &&
+                 targetArea.RowIdentifiers != null && 0 != targetArea.RowIdentifiers.Length) {
                 {
                     Cursor oldCursor = Cursor.Current;
                     Cursor.Current = Cursors.WaitCursor;
 
                     try {
                         // nur den value holen
-                        AreaDescription inputArea = new AreaDescription(new String[] { sourceArea.ColumnIdentifiers[0] }, new object[] { ((object[])sourceArea.RowIdentifiers)[0] });
+                        AreaDescription inputArea = new AreaDescription(new String[] { sourceArea.ColumnIdentifiers[0] }, new object[] { sourceArea.RowIdentifiers[0] });
                         ArrayList numbers = new ArrayList();
-                        foreach (object rowIdentifier in ((object[])sourceArea.RowIdentifiers)) {
+                        foreach (object rowIdentifier in sourceArea.RowIdentifiers) {
                             IHmiRecipeEntry hmiRecipeEntry = HmiObjectViewData.ConvertToIHmiObject(rowIdentifier, context) as IHmiRecipeEntry;
                             if (hmiRecipeEntry != null) {
                                 string value = hmiRecipeEntry.DisplayNameText;
@@ -490,7 +490,7 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
                         // restores every target row.
                         using (new TransactionHelper(myResourceManager.GetString("PasteUndo"), transactionHost)) {
                             int sequenceIndex = 0;
-                            foreach (object targetRow in ((object[])targetArea.RowIdentifiers)) {
+                            foreach (object targetRow in targetArea.RowIdentifiers) {
                                 inputArea.RowIdentifiers = new object[] { targetRow };
                                 object referringObject = base.GetReferringObject(grid, inputArea);
                                 // Rows whose display name was empty add no sequencer, so if every
@@ -525,8 +525,8 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe {
         /// <param name="targetArea">Zielbereich</param>
         protected void DoAutoFilloutTagColumn(IGrid grid, AreaDescription sourceArea, AreaDescription targetArea) {
             if (sourceArea.ColumnIdentifiers != null && 1 == sourceArea.ColumnIdentifiers.Length &&
-                 sourceArea.RowIdentifiers != null && 0 != ((object[])sourceArea.RowIdentifiers).Length &&
-                 targetArea.RowIdentifiers != null && 0 != ((object[])targetArea.RowIdentifiers).Length) {
+                 sourceArea.RowIdentifiers != null && 0 != sourceArea.RowIdentifiers.Length &&
+                 targetArea.RowIdentifiers != null && 0 != targetArea.RowIdentifiers.Length) {
                 {
                     object[] sourceRows = sourceArea.RowIdentifiers;
                     object[] targetRows = targetArea.RowIdentifiers;
