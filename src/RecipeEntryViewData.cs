@@ -104,12 +104,12 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 			IHmiRecipe parentRecipe,
             HmiObjectColumn[] columns)
             : base(manager.GetHmiObjectCollection(null,
-			((IHmiObject)parentRecipe).Handle,
+			parentRecipe.Handle,
 			"Name ASC"), columns)
         {
-			// The handle is taken from the recipe cast to IHmiObject, the same value passed to
-			// GetHmiObjectCollection above, so the view and the collection agree on the parent.
-			parent = ((IHmiObject)parentRecipe).Handle;
+			// The handle is the same value passed to GetHmiObjectCollection above, so the view
+			// and the collection agree on the parent.
+			parent = parentRecipe.Handle;
 			// Only this constructor sets parentRecipe, so with the other constructors ParentRecipe
 			// is null and CanCreateNewObjects returns false.
 			this.parentRecipe = parentRecipe;
