@@ -139,10 +139,10 @@ namespace Siemens.Welrator.Hmi.Utah.Recipe
 
                     if (manager != null)
                     {
-                        Array obj = Enum.GetValues(typeof(ViewTypeEs));
+                        Array values = Enum.GetValues(typeof(ViewTypeEs));
                         // The lower bound of an enum value array is 0, so this checks IndexOf >
                         // -1, meaning the value is a defined ViewTypeEs member.
-                        if (Array.IndexOf(obj, value) > (obj.GetLowerBound(0) - 1))
+                        if (Array.IndexOf(values, value) > (values.GetLowerBound(0) - 1))
                         {
                             try
                             {
